@@ -117,7 +117,10 @@ namespace SurveyDrivers_ArcGIS
             // Example: with OID 3, GetFirst and then three GetNext calls leave the cursor on the
             // fourth record. There is an exception if there are fewer records.
             if (m_lOID == 0)
+            {
+                SkipRecordsAwayFromEnvelope();
                 return;
+            }
 
             int lCount = 0;
             while (lCount != m_lOID)
@@ -126,6 +129,29 @@ namespace SurveyDrivers_ArcGIS
                 if (IsFinished())
                     throw new EndOfPluginCursorException("No next record");
                 lCount++;
+            }
+            SkipRecordsAwayFromEnvelope();
+        }
+
+        /// <summary>
+        /// Applies the envelope filter to the first record as NextRecord does to the others. When no
+        /// record is near, the cursor is left finished instead of throwing.
+        /// </summary>
+        private void SkipRecordsAwayFromEnvelope()
+        {
+            if (m_pQueryEnv == null || IsFinished())
+                return;
+
+            IGeometry pGeometry = QueryEmptyShape();
+            QueryShape(pGeometry);
+            IRelationalOperator2 pRelOp = (IRelationalOperator2)pGeometry;
+            while (!pRelOp.IsNear((IGeometry)m_pQueryEnv, 0.0))
+            {
+                m_lOID++;
+                GetNext();
+                if (IsFinished())
+                    return;
+                QueryShape(pGeometry);
             }
         }
 

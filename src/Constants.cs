@@ -1,12 +1,8 @@
 using ESRI.ArcGIS.CatalogUI;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
-using ESRI.ArcGIS.Display;
-using ESRI.ArcGIS.Editor;
-using ESRI.ArcGIS.EditorExt;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Framework;
-using ESRI.ArcGIS.Datasourceshelpercontrols;
 using SvyDrv;
 using System.Windows.Forms;
 using Microsoft.Win32;

@@ -18,9 +18,9 @@ namespace SurveyDrivers_ArcGIS
 
         static public IApplication GetAppRef()
         {
-            // Gets the running application through its AppRef COM class. This only works inside
+            // Gets the running application through its AppRef class. This only works inside
             // the host process.
-            Type tAppRef = Type.GetTypeFromCLSID(typeof(AppRefClass).GUID);
+            Type tAppRef = typeof(AppRefClass);
             Object _AppRef = Activator.CreateInstance(tAppRef);
             IApplication pApplication = _AppRef as IApplication;
             return pApplication;

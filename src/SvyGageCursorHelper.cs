@@ -1,6 +1,5 @@
 using System;
 
-using ESRI.ArcGIS;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geometry;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using ESRI.ArcGIS;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.ADF.CATIDs;
 using ESRI.ArcGIS.esriSystem;
