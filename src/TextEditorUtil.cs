@@ -173,6 +173,8 @@ namespace SurveyDrivers_ArcGIS
                 // Discard changes.
                 MessageBox.Show("Your changes will be discarded.");
             }
+            // Discarded edits leave the editor too; after a save the text is already the baseline.
+            TextEditorGUI.GetTextEditorGUI().rtbContents.Text = m_sOldFileContents;
         }
     }
 }
