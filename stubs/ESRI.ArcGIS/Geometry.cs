@@ -268,10 +268,6 @@ namespace ESRI.ArcGIS.Geometry
         double XMax { get; set; }
         /// <summary>Top bound.</summary>
         double YMax { get; set; }
-        /// <summary>XMax - XMin (NaN when empty).</summary>
-        double Width { get; }
-        /// <summary>YMax - YMin (NaN when empty).</summary>
-        double Height { get; }
         /// <summary>Grows this envelope to cover the other.</summary>
         void Union(IEnvelope inEnvelope);
     }
@@ -697,10 +693,6 @@ namespace ESRI.ArcGIS.Geometry
         public double XMax { get { return m_xMax; } set { m_xMax = value; } }
         /// <summary>Top bound; NaN while unset.</summary>
         public double YMax { get { return m_yMax; } set { m_yMax = value; } }
-        /// <summary>XMax - XMin (NaN when empty).</summary>
-        public double Width { get { return m_xMax - m_xMin; } }
-        /// <summary>YMax - YMin (NaN when empty).</summary>
-        public double Height { get { return m_yMax - m_yMin; } }
         /// <summary>Coordinate system of the envelope.</summary>
         public ISpatialReference SpatialReference { get { return m_spatialReference; } set { m_spatialReference = value; } }
         /// <summary>Plain flag.</summary>
