@@ -53,22 +53,9 @@ namespace SurveyDrivers_ArcGIS
             // The end of data is reported only by this exception.
             if (IsFinished())
                 throw new EndOfPluginCursorException("No next record");
-            if (m_pQueryEnv == null)
-                return;
-
-            // One geometry is reused for every candidate; QueryShape empties it each time.
-            IGeometry pGeometry = QueryEmptyShape();
-            QueryShape(pGeometry);
-            IRelationalOperator2 pRelOp = (IRelationalOperator2)pGeometry;
-            // A distance of 0 keeps records whose shape touches or lies inside the envelope.
-            while (!pRelOp.IsNear((IGeometry)m_pQueryEnv, 0.0))
-            {
-                m_lOID++;
-                GetNext();
-                if (IsFinished())
-                    throw new EndOfPluginCursorException("No next record");
-                QueryShape(pGeometry);
-            }
+            SkipRecordsAwayFromEnvelope();
+            if (IsFinished())
+                throw new EndOfPluginCursorException("No next record");
         }
 
         public void QueryShape(IGeometry pGeometry)
@@ -134,17 +121,19 @@ namespace SurveyDrivers_ArcGIS
         }
 
         /// <summary>
-        /// Applies the envelope filter to the first record as NextRecord does to the others. When no
-        /// record is near, the cursor is left finished instead of throwing.
+        /// Skips records away from the query envelope, for the first record and for every advance.
+        /// When no record is near, the cursor is left finished; NextRecord then throws.
         /// </summary>
         private void SkipRecordsAwayFromEnvelope()
         {
             if (m_pQueryEnv == null || IsFinished())
                 return;
 
+            // One geometry is reused for every candidate; QueryShape empties it each time.
             IGeometry pGeometry = QueryEmptyShape();
             QueryShape(pGeometry);
             IRelationalOperator2 pRelOp = (IRelationalOperator2)pGeometry;
+            // A distance of 0 keeps records whose shape touches or lies inside the envelope.
             while (!pRelOp.IsNear((IGeometry)m_pQueryEnv, 0.0))
             {
                 m_lOID++;

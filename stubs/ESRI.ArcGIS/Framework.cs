@@ -92,11 +92,8 @@ namespace ESRI.ArcGIS.Framework
     {
         private readonly System.Collections.Generic.Dictionary<string, CommandBarClass> m_bars =
             new System.Collections.Generic.Dictionary<string, CommandBarClass>(StringComparer.OrdinalIgnoreCase);
-        private readonly IApplication m_application;
-
         public CommandBarsClass(IApplication pApplication, params string[] barNames)
         {
-            m_application = pApplication;
             foreach (string sName in barNames)
                 m_bars[sName] = new CommandBarClass(sName, pApplication);
         }
