@@ -661,12 +661,29 @@ namespace ESRI.ArcGIS.Geometry
 
         /// <summary>
         /// True when a vertex or ring edge (including the closing edge) lies inside the other's
-        /// envelope grown by distance.
+        /// envelope grown by distance, or when that envelope lies inside the polygon's area: its
+        /// corner crosses the rings' edges an odd number of times going right (even-odd rule).
         /// </summary>
         public bool IsNear(IGeometry other, double distance)
         {
             IEnvelope rect = GeometryUtil.GrownEnvelope(other, distance);
-            return m_rings.Exists(r => GeometryUtil.IsNear(r.Points, true, rect));
+            if (rect == null)
+                return false;
+            if (m_rings.Exists(r => GeometryUtil.IsNear(r.Points, true, rect)))
+                return true;
+            bool inside = false;
+            foreach (RingClass ring in m_rings)
+            {
+                List<IPoint> points = ring.Points;
+                for (int i = 0, j = points.Count - 1; i < points.Count; j = i++)
+                {
+                    IPoint a = points[i];
+                    IPoint b = points[j];
+                    if ((a.Y > rect.YMin) != (b.Y > rect.YMin) && rect.XMin < a.X + (b.X - a.X) * (rect.YMin - a.Y) / (b.Y - a.Y))
+                        inside = !inside;
+                }
+            }
+            return inside;
         }
     }
 

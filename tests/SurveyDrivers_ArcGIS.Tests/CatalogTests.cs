@@ -207,8 +207,8 @@ namespace SurveyDrivers_ArcGIS.Tests
         #region Job 7: queries
 
         /// <summary>
-        /// By envelope: cross section points 1, 2 and 4 lie in it, 3 and 5 not. By OID 2: the
-        /// points from the third on.
+        /// By envelope: cross section points 1, 2 and 4 lie in it, 3 and 5 not; the area is found by
+        /// an envelope inside it, not by one inside its hole. By OID 2: the points from the third on.
         /// </summary>
         [Fact]
         public void QueriesByEnvelopeAndByOid()
@@ -222,6 +222,12 @@ namespace SurveyDrivers_ArcGIS.Tests
                     pDataset.FetchByEnvelope(classIndex, Box(3299990, 500090, 3300110, 500210), false, "", fieldMap));
                 Assert.Equal(new[] { 0, 1, 3 }, near.Select(f => f.Oid));
                 Assert.Equal(new[] { 1, 2, 4 }, Ints(near, "PointId"));
+                int areaIndex = pDataset.get_ClassIndex("a.em Areas");
+                object areaMap = Feature.FieldMap(pDataset, areaIndex);
+                Feature area = Assert.Single(Feature.ReadAll(pDataset, areaIndex,
+                    pDataset.FetchByEnvelope(areaIndex, Box(3300450, 500020, 3300460, 500030), false, "", areaMap)));
+                Assert.Equal("AR-1", area.Values["AltName"]);
+                Assert.True(pDataset.FetchByEnvelope(areaIndex, Box(3300390, 500055, 3300395, 500060), false, "", areaMap).IsFinished());
                 List<Feature> fromTwo = Feature.ReadAll(pDataset, classIndex, pDataset.FetchByID(classIndex, 2, fieldMap));
                 Assert.Equal(new[] { 2, 3, 4 }, fromTwo.Select(f => f.Oid));
                 Assert.Equal(new[] { 3, 4, 5 }, Ints(fromTwo, "PointId"));
