@@ -105,8 +105,9 @@ namespace SurveyDrivers_ArcGIS
                 else
                 {
                     String KeyName = @"HKEY_LOCAL_MACHINE\Software\PRIVONOR\SurveyDrivers\Paths";
-                    // Falls back to the default path when the registry key or value is absent.
-                    g_coordSysPrjPath = (string)Registry.GetValue(KeyName, "PrjPath", DEFAULT_PRJ_PATH);
+                    // Falls back to the default path when the registry key or value is absent; an
+                    // absent key gives null rather than the default value.
+                    g_coordSysPrjPath = (string)Registry.GetValue(KeyName, "PrjPath", DEFAULT_PRJ_PATH) ?? DEFAULT_PRJ_PATH;
                 }
             }
             return g_coordSysPrjPath;

@@ -12,7 +12,16 @@ namespace SurveyDrivers_ArcGIS
         static public IWin32Window GetAppWinRef()
         {
             IApplication pApplication = GetAppRef();
-            return NativeWindow.FromHandle(new System.IntPtr(pApplication.hWnd));
+            System.IntPtr hWnd = new System.IntPtr(pApplication.hWnd);
+            // The host's main window is not a .NET window, so it has no NativeWindow until one is
+            // attached to its handle here, once.
+            NativeWindow pWindow = NativeWindow.FromHandle(hWnd);
+            if (pWindow == null)
+            {
+                pWindow = new NativeWindow();
+                pWindow.AssignHandle(hWnd);
+            }
+            return pWindow;
 
         }
 

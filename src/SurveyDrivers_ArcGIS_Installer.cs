@@ -68,14 +68,20 @@ namespace SurveyDrivers_ArcGIS
                 // so even if it contains spaces it's handled properly.
                 p.StartInfo.Arguments = string.Format
                                        ("\"{0}\" /p:Desktop /s", this.GetType().Assembly.Location);
-                // Install does not wait for the process or check its exit code, so a failed
-                // registration is not reported, unlike the 30 s wait in Uninstall.
+                // Install waits for the tool and fails on a failing exit code, so setup never
+                // reports success for drivers that were not registered.
                 p.Start();
+                p.WaitForExit();
+                int iExitCode = p.ExitCode;
+                p.Dispose();
+                if (iExitCode != 0)
+                    throw new InstallException("ESRI registration failed");
             }
             catch
             {
                 System.Windows.Forms.MessageBox.Show("An unexpected error occurred while registering USACE Survey Drivers for ArcMap.", 
                     "That wasn't supposed to happen.");
+                throw;
             }
         }
 
@@ -109,6 +115,7 @@ namespace SurveyDrivers_ArcGIS
                 {    //Don't wait too long
                     MessageBox.Show("ESRI unregistration failed");
                 }
+                p.Dispose();
             }
             catch
             {

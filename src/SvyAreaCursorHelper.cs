@@ -163,10 +163,9 @@ namespace SurveyDrivers_ArcGIS
             // When a tolerance is set, a last point lying within it of the first is dropped, which
             // avoids a near-duplicate closing vertex. For example, with tolerance 0.1 and ends
             // 0.05 apart, 0.0025 < 0.01, so the point is removed.
-            if (!GenUtil.ObjectIsNull(Tolerance))
+            if (!GenUtil.ObjectIsNull(Tolerance) && pPointCollection.PointCount > 0)
             {
-                // This reads point 0 and point PointCount-1, so the ring must contain at least one
-                // point.
+                // This reads point 0 and point PointCount-1, so a ring without points is skipped.
                 gridDistance = GridDistance(pPointCollection.get_Point(0).X, pPointCollection.get_Point(0).Y, pPointCollection.get_Point(pPointCollection.PointCount - 1).X, pPointCollection.get_Point(pPointCollection.PointCount - 1).Y);
                 if (gridDistance < Tolerance * Tolerance)
                 {

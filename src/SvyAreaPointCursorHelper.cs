@@ -106,6 +106,8 @@ namespace SurveyDrivers_ArcGIS
             if (m_pArea == null) return;
 
             GetFirstPointInArea();
+            // An area whose first ring has no points gives no row for it; GetNext moves on.
+            if (m_pSurveyPoint == null) GetNext();
         }
         /// <summary>
         /// Get the next feature to be read.
@@ -114,8 +116,9 @@ namespace SurveyDrivers_ArcGIS
         {
             // Points are read ring by ring: first the remaining points of the current ring, then
             // the next ring in m_RingList, then the first ring of the next area.
+            // Rings without points are passed over, so the loop ends on a point or at the end.
             m_pSurveyPoint = m_pSurveyPointIterator.GetNext();
-            if (m_pSurveyPoint == null)
+            while (m_pSurveyPoint == null)
             {
                 m_RingIndex++;
                 if (m_RingIndex < m_RingList.Count)
@@ -123,8 +126,7 @@ namespace SurveyDrivers_ArcGIS
                     IAreaRing pRing = m_RingList[m_RingIndex];
                     m_pSurveyPointIterator = pRing.SurveyPoints;
                     m_pSurveyPointIterator.Initialize();
-                    // This may return null when the next ring has no points; the cursor still
-                    // reports a row for it, because IsFinished tests only m_pArea.
+                    // This returns null when the next ring has no points; the loop then goes on.
                     m_pSurveyPoint = m_pSurveyPointIterator.GetNext();
                 }
                 else
@@ -145,8 +147,8 @@ namespace SurveyDrivers_ArcGIS
         /// </param>
         protected override void SetGeometry(IGeometry pGeometry)
         {
-            // m_pSurveyPoint must be non-null here; SetGeometry is called only while IsFinished is
-            // false.
+            // m_pSurveyPoint is non-null here; SetGeometry is called only while IsFinished is false,
+            // and GetFirst and GetNext pass over rings without points.
             ISurveyPoint pPoint  = m_pSurveyPoint;
             IPoint pipoint = (IPoint)pGeometry;
 
@@ -270,27 +272,20 @@ namespace SurveyDrivers_ArcGIS
             List<IAreaRing> pRings = new List<IAreaRing>();
             pRings.Add(pArea.AreaRing);
 
-            // Only two levels below the main ring are walked: internal rings and their internal
-            // rings. Rings nested any deeper are not added.
-            IAreaRingIterator pRingIterator = pArea.AreaRing.InternalRings;
-            pRingIterator.Initialize();
-            IAreaRing pRing = pRingIterator.GetNext();
-            while (pRing != null)
+            // Every level below the main ring is walked: each listed ring's internal rings are
+            // inserted right after it, so parents come before their children. For a main ring M
+            // with internal rings A and B, where A holds A1, the list is M, A, A1, B.
+            for (int iParent = 0; iParent < pRings.Count; iParent++)
             {
-                // Parents come before their children. For a main ring M with internal ring A,
-                // where A holds A1, the list is M, A, A1.
-                pRings.Add(pRing);
-
-                IAreaRingIterator pIntRingIterator = pRing.InternalRings;
-                pIntRingIterator.Initialize();
-                IAreaRing pIntRing = pIntRingIterator.GetNext();
-                while (pIntRing != null)
+                IAreaRingIterator pRingIterator = pRings[iParent].InternalRings;
+                pRingIterator.Initialize();
+                int iInsert = iParent + 1;
+                IAreaRing pRing = pRingIterator.GetNext();
+                while (pRing != null)
                 {
-                    pRings.Add(pIntRing);
-                    pIntRing = pIntRingIterator.GetNext();
+                    pRings.Insert(iInsert++, pRing);
+                    pRing = pRingIterator.GetNext();
                 }
-
-                pRing = pRingIterator.GetNext();
             }
 
             return pRings;

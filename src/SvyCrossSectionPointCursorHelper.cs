@@ -98,6 +98,8 @@ namespace SurveyDrivers_ArcGIS
 
             if (m_pCrossSection == null) return;
             GetFirstPointInCrossSection();
+            // A cross section without points gives no row; GetNext moves on to one with points.
+            if (m_pSurveyPoint == null) GetNext();
         }
         /// <summary>
         /// Get the next feature to be read.
@@ -105,9 +107,9 @@ namespace SurveyDrivers_ArcGIS
         protected override void GetNext()
         {
             m_pSurveyPoint = m_pSurveyPointIterator.GetNext();
-            // A cross section whose first point is null still reports one row. IsFinished tests
-            // only m_pCrossSection, so SetGeometry and SetValue then get a null point.
-            if (m_pSurveyPoint == null)
+            // Cross sections without points are passed over, still counted in m_lCrossSectionOID,
+            // so SetGeometry and SetValue always get a point while IsFinished is false.
+            while (m_pSurveyPoint == null)
             {
                 m_pCrossSection = m_pCrossSectionIterator.GetNext();
                 m_lCrossSectionOID++;

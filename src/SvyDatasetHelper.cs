@@ -147,6 +147,9 @@ namespace SurveyDrivers_ArcGIS
                         ((int[])fieldMap)[i] = -1;
 
                     IPlugInCursorHelper cursor = FetchAll(classIndex, "", fieldMap);
+                    // A file that failed to load gives no cursor, and its class adds nothing.
+                    if (cursor == null)
+                        continue;
                     AbstractCursorHelper abs = (AbstractCursorHelper)cursor;
 
                     // One geometry object is reused for every record, and QueryShape fills it in
@@ -155,12 +158,11 @@ namespace SurveyDrivers_ArcGIS
                     // Counting starts at 1, so count > 1 means at least one non-empty shape was
                     // seen.
                     int count = 1;
-                    // These starting values are beaten by any real coordinate inside plus or minus
-                    // 9999999. A coordinate beyond that range leaves its side unchanged.
-                    double xmin = 9999999.0;
-                    double xmax = -9999999.0;
-                    double ymin = 9999999.0;
-                    double ymax = -9999999.0;
+                    // These starting values are beaten by any real coordinate.
+                    double xmin = double.MaxValue;
+                    double xmax = -double.MaxValue;
+                    double ymin = double.MaxValue;
+                    double ymax = -double.MaxValue;
                     while (!cursor.IsFinished())
                     {
                         if (pGeom != null)
@@ -245,6 +247,8 @@ namespace SurveyDrivers_ArcGIS
             // The required OID and Shape fields come first. Attribute fields are appended after
             // them in the order written below, and that order is the field index the cursors map
             // against.
+            // The class dictionaries may not be built yet when the host asks for fields first.
+            GetIndexDicts();
             IObjectClassDescription fcDesc = new FeatureClassDescriptionClass();
             IFields allFields = fcDesc.RequiredFields;
             IFieldsEdit allFieldEdit = (IFieldsEdit)allFields;
@@ -258,7 +262,9 @@ namespace SurveyDrivers_ArcGIS
                 case SurveyTypeCodes.TYPE_SURVEY:
                     // Names have the form "<dataset name> <class name>", matching what
                     // GetIndexDicts stores. After a Rename the names change along with the dataset
-                    // name.
+                    // name. An index the file has no class for gives null.
+                    if (!m_classIndexesToNames.ContainsKey(ClassIndex))
+                        return null;
                     if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " CrossSections")
                     {
                         geomType = esriGeometryType.esriGeometryPolyline;
@@ -745,14 +751,14 @@ namespace SurveyDrivers_ArcGIS
 
                 GetIndexDicts();
 
-                // Outside ArcCatalog the rename has already happened on disk, yet an empty string
-                // is returned.
+                // Outside ArcCatalog the rename has already happened on disk, so the new name is
+                // returned without refreshing a catalog view.
                 IApplication app = GenUtil.GetAppRef();
 
                 if (app.Name != "ArcCatalog")
                 {
                     Exception ex = new Exception("Current Application is not ArcCatalog");
-                    return "";
+                    return Name;
                 }
 
                 IGxApplication catalog = (IGxApplication)app;

@@ -57,6 +57,8 @@ namespace SurveyDrivers_ArcGIS
 
             if (m_pProfileCenterline == null) return;
             GetFirstPointInProfile();
+            // A profile without points gives no row; GetNext moves on to one with points.
+            if (m_pSurveyPoint == null) GetNext();
             return;
         }
 
@@ -73,9 +75,10 @@ namespace SurveyDrivers_ArcGIS
 
             // Once the centerline iterator runs dry, IsFinished becomes true and no point is read.
             if (m_pProfileCenterline == null) return;
-            // A profile with no points sets m_pSurveyPoint to null here without moving on, so the
-            // caller can see a row with no point.
+            // A profile with no points leaves m_pSurveyPoint null, so GetNext moves on to the next
+            // centerline, still counting the empty profile in m_lProfileOID.
             GetFirstPointInProfile();
+            if (m_pSurveyPoint == null) GetNext();
             return;
         }
 

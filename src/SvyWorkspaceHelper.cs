@@ -182,9 +182,8 @@ namespace SurveyDrivers_ArcGIS
             string sFilePath = Path.Combine(m_sWorkspacePath, sFileName + ".xml");
             if (File.Exists(sFilePath))
             {
-                // An existing XML file that has the Archive attribute set is left unchanged, and
-                // the save is skipped.
-                if ((File.GetAttributes(sFilePath) & FileAttributes.Archive) == FileAttributes.Archive)
+                // An existing XML file that is read-only is left unchanged, and the save is skipped.
+                if ((File.GetAttributes(sFilePath) & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                     return;
             }
 

@@ -127,9 +127,8 @@ namespace SurveyDrivers_ArcGIS
                 ErrorHandlingUtil.HandleError(e);
                 m_sOldFileContents = "";
                 DisableEditor();
+                return;
             }
-            // This also runs after a read failure, so the editor becomes visible again, with empty
-            // contents.
             EnableEditor();
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ESRI.ArcGIS.esriSystem;
 using ESRI.ArcGIS.Geodatabase;
@@ -240,13 +241,14 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         /// <summary>
         /// Profiles and gages only: Profiles 0, ProfilePoints 1, Gages 2 (with the gage fields);
-        /// index 3 is unknown.
+        /// index 3 is unknown, also to get_Fields asked before anything else.
         /// </summary>
         [Fact]
         public void ClassesAreIndexedByWhatTheFileHolds()
         {
             Check(HEADER + "GAGE code=G1 northing=10 easting=20\nPROFILE station=1\nPOINT id=1 x=1 y=2 z=3\n", pDataset =>
             {
+                Assert.Null(pDataset.get_Fields(3));
                 Assert.Equal(3, pDataset.ClassCount);
                 Assert.Equal(new[] { "a.em Profiles", "a.em ProfilePoints", "a.em Gages" }, Enumerable.Range(0, 3).Select(pDataset.get_ClassName));
                 Assert.Equal(2, pDataset.get_ClassIndex("a.em Gages"));
@@ -299,6 +301,30 @@ namespace SurveyDrivers_ArcGIS.Tests
             });
         }
 
+        /// <summary>
+        /// Cross sections and profiles without points, first, between and last, and an area whose
+        /// outer ring and an inner ring have none give no point rows but keep their numbers.
+        /// </summary>
+        [Fact]
+        public void PointClassesPassOverCrossSectionsProfilesAndRingsWithoutPoints()
+        {
+            Check(HEADER + "XSECTION station=1\nXSECTION station=2\nPOINT id=1 x=1 y=1\nXSECTION station=3\nXSECTION station=4\nPOINT id=2 x=2 y=2\n" +
+                "PROFILE station=1\nPROFILE station=2\nPOINT id=3 x=3 y=3\nPROFILE station=3\n" +
+                "AREA altname=A\nRING level=1\nPOINT id=4 x=4 y=4\nPOINT id=5 x=5 y=4\nPOINT id=6 x=5 y=5\nRING level=1\n" +
+                "AREA altname=B\nPOINT id=7 x=0 y=0\nPOINT id=8 x=9 y=0\nPOINT id=9 x=9 y=9\n", pDataset =>
+            {
+                List<Feature> sectionPoints = Feature.ReadClass(pDataset, "a.em", "CrossSectionPoints");
+                Assert.Equal(new[] { 1, 2 }, Ints(sectionPoints, "PointId"));
+                Assert.Equal(new[] { 1, 3 }, Ints(sectionPoints, "CrossSectionOID"));
+                Feature profilePoint = Assert.Single(Feature.ReadClass(pDataset, "a.em", "ProfilePoints"));
+                Assert.Equal(1, Convert.ToInt32(profilePoint.Values["ProfileOID"]));
+                List<Feature> areaPoints = Feature.ReadClass(pDataset, "a.em", "AreaPoints");
+                Assert.Equal(new[] { 4, 5, 6, 7, 8, 9 }, Ints(areaPoints, "PointId"));
+                Assert.Equal(new[] { 0, 0, 0, 1, 1, 1 }, Ints(areaPoints, "AreaOID"));
+                Assert.Equal(new[] { "A", "B" }, Feature.ReadClass(pDataset, "a.em", "Areas").Select(f => f.Values["AltName"]));
+            });
+        }
+
         [Fact]
         public void FetchByIdPastTheLastRecordThrows()
         {
@@ -334,15 +360,30 @@ namespace SurveyDrivers_ArcGIS.Tests
             Check("SURVEY projection=1702 hdatum=NAD83 units=USFT\n" + AREA, pDataset => Assert.Equal(5, Rings(pDataset)[0].PointCount));
         }
 
+        /// <summary>
+        /// A survey without features, and a traverse file that cannot be loaded (its failure is
+        /// reported once), have a zero extent at 0,0.
+        /// </summary>
         [Fact]
         public void DatasetWithoutFeaturesHasZeroExtentAtOrigin()
         {
-            Check(HEADER, pDataset =>
+            Action<IEnvelope> atOrigin = pBounds =>
             {
-                IEnvelope pBounds = pDataset.Bounds;
                 Assert.False(pBounds.IsEmpty);
                 Assert.Equal(new[] { 0.0, 0, 0, 0 }, new[] { pBounds.XMin, pBounds.YMin, pBounds.XMax, pBounds.YMax });
+            };
+            Check(HEADER, pDataset => atOrigin(pDataset.Bounds));
+            List<string> boxes = Ui.Run(() =>
+            {
+                using (SurveyFolder folder = new SurveyFolder())
+                {
+                    string sTraverse = folder.Write("b.83", SurveyFolder.TRAVERSE);
+                    IPlugInDatasetHelper pDataset = Plugin.OpenDataset(folder.Path, "b.83");
+                    File.Delete(sTraverse);
+                    atOrigin(pDataset.Bounds);
+                }
             });
+            Assert.Contains("An unexpected error has occurred in Survey Drivers.", Assert.Single(boxes));
         }
 
         #endregion

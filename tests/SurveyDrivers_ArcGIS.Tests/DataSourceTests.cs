@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ESRI.ArcGIS.ArcCatalog;
+using ESRI.ArcGIS.ArcMapUI;
 using ESRI.ArcGIS.Catalog;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
@@ -155,6 +156,11 @@ namespace SurveyDrivers_ArcGIS.Tests
                     Assert.Equal("c.em CrossSections", pDataset.get_ClassName(0));
                     Assert.Null(LoggedErrors(sFile));
                     Assert.Equal(new[] { folder.Path }, refreshed);
+                    // Outside ArcCatalog the file is renamed as well and the new name comes back.
+                    new MxApplicationClass();
+                    Assert.Equal("d.em", pOperations.Rename("d.em"));
+                    Assert.Equal("c.em", pOperations.Rename("c.em"));
+                    Assert.Equal(new[] { "c.em", "c.em.xml" }, Directory.GetFiles(folder.Path).Select(Path.GetFileName).OrderBy(n => n));
 
                     Plugin.OpenDataset(folder.Path, "c.em").get_ClassName(0);
                     Assert.NotNull(LoggedErrors(Path.Combine(folder.Path, "c.em")));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Threading;
 using ESRI.ArcGIS.ADF.CATIDs;
 using Microsoft.Win32;
 using Xunit;
@@ -50,10 +49,8 @@ namespace SurveyDrivers_ArcGIS.Tests
                 Assert.Empty(Ui.Run(() => new SurveyDrivers_ArcGIS_Installer().Uninstall(new Hashtable())));
                 Assert.True(AllRegistered(false));
 
+                // Install waits for the tool.
                 Assert.Empty(Ui.Run(() => new SurveyDrivers_ArcGIS_Installer().Install(new Hashtable())));
-                // Install starts the tool without waiting for it.
-                for (int i = 0; i < 300 && !AllRegistered(true); i++)
-                    Thread.Sleep(100);
                 Assert.True(AllRegistered(true));
 
                 Assert.Empty(Ui.Run(() => new SurveyDrivers_ArcGIS_Installer().Uninstall(new Hashtable())));
