@@ -134,7 +134,7 @@ namespace SurveyDrivers_ArcGIS
             QueryShape(pGeometry);
             IRelationalOperator2 pRelOp = (IRelationalOperator2)pGeometry;
             // A distance of 0 keeps records whose shape touches or lies inside the envelope.
-            while (!pRelOp.IsNear((IGeometry)m_pQueryEnv, 0.0))
+            while (!pRelOp.IsNear(m_pQueryEnv, 0.0))
             {
                 m_lOID++;
                 GetNext();

@@ -39,7 +39,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void InitializeIterator()
         {
-            ((SvyDrv._ISurveyAreaIterator)m_pAreaIterator).Initialize();
+            m_pAreaIterator.Initialize();
         }
 
         protected override void GetFirst()
@@ -49,7 +49,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void GetNext()
         {
-            m_pArea = ((SvyDrv._ISurveyAreaIterator)m_pAreaIterator).GetNext();
+            m_pArea = m_pAreaIterator.GetNext();
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace SurveyDrivers_ArcGIS
         protected override void SetGeometry(IGeometry pGeometry)
         {
             IGeometryCollection pGeometryCollection = (IGeometryCollection)pGeometry;
-            SvyDrv.IAreaRing pOuterRing = ((SvyDrv._ISurveyArea)m_pArea).AreaRing;
+            SvyDrv.IAreaRing pOuterRing = m_pArea.AreaRing;
             AddRing(ref pGeometryCollection, pOuterRing);
             AddInnerRings(ref pGeometryCollection, pOuterRing);
             ((IPolygon)pGeometry).Close();
@@ -88,35 +88,35 @@ namespace SurveyDrivers_ArcGIS
             switch (pField.Name)
             {
                 case "AltName":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).AltName);
+                    SetNullableValue(ref Row, i, m_pArea.AltName);
                     break;
                 case "Benchmark":
                     // With no benchmark, nothing is written, so the field keeps whatever value the
                     // row buffer already had.
-                    if (((SvyDrv._ISurveyArea)m_pArea).Benchmark != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IVerticalControl)((SvyDrv._ISurveyArea)m_pArea).Benchmark).Name);
+                    if (m_pArea.Benchmark != null)
+                        SetNullableValue(ref Row, i, m_pArea.Benchmark.Name);
                     break;
                 case "FieldBook":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).FieldBook);
+                    SetNullableValue(ref Row, i, m_pArea.FieldBook);
                     break;
                 case "PageNumber":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).PageNumber);
+                    SetNullableValue(ref Row, i, m_pArea.PageNumber);
                     break;
                 case "SurveyDate":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).SurveyDate);
+                    SetNullableValue(ref Row, i, m_pArea.SurveyDate);
                     break;
                 case "Description":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).Description);
+                    SetNullableValue(ref Row, i, m_pArea.Description);
                     break;
                 case "Gage":
-                    if (((SvyDrv._ISurveyArea)m_pArea).Gage != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IGage)((SvyDrv._ISurveyArea)m_pArea).Gage).Name);
+                    if (m_pArea.Gage != null)
+                        SetNullableValue(ref Row, i, m_pArea.Gage.Name);
                     break;
                 case "WaterSurfaceElevation":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).WaterSurfaceElevation);
+                    SetNullableValue(ref Row, i, m_pArea.WaterSurfaceElevation);
                     break;
                 case "WaterSurfaceTime":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyArea)m_pArea).WaterSurfaceTime);
+                    SetNullableValue(ref Row, i, m_pArea.WaterSurfaceTime);
                     break;
             }
         }
@@ -137,9 +137,9 @@ namespace SurveyDrivers_ArcGIS
         {
             IPointCollection pPointCollection = new RingClass();
 
-            SvyDrv.ISurveyPointIterator pPoints = ((SvyDrv._IAreaRing)pRing).SurveyPoints;
-            ((SvyDrv._ISurveyPointIterator)pPoints).Initialize();
-            SvyDrv.ISurveyPoint pPoint = ((SvyDrv._ISurveyPointIterator)pPoints).GetNext();
+            SvyDrv.ISurveyPointIterator pPoints = pRing.SurveyPoints;
+            pPoints.Initialize();
+            SvyDrv.ISurveyPoint pPoint = pPoints.GetNext();
 
             IPoint pNewPoint;
 
@@ -148,16 +148,16 @@ namespace SurveyDrivers_ArcGIS
             while (pPoint != null)
             {
                 pNewPoint = new PointClass();
-                pNewPoint.X = ((SvyDrv._ISurveyPoint)pPoint).X;
-                pNewPoint.Y = ((SvyDrv._ISurveyPoint)pPoint).Y;
-                pNewPoint.Z = ((SvyDrv._ISurveyPoint)pPoint).Z;
+                pNewPoint.X = pPoint.X;
+                pNewPoint.Y = pPoint.Y;
+                pNewPoint.Z = pPoint.Z;
 
                 Before = System.Reflection.Missing.Value;
                 After = System.Reflection.Missing.Value;
 
                 pPointCollection.AddPoint(pNewPoint, ref Before, ref After);
 
-                pPoint = ((SvyDrv._ISurveyPointIterator)pPoints).GetNext();
+                pPoint = pPoints.GetNext();
             }
             double gridDistance;
             // When a tolerance is set, a last point lying within it of the first is dropped, which
@@ -182,17 +182,17 @@ namespace SurveyDrivers_ArcGIS
         /// </summary>
         private void AddInnerRings(ref IGeometryCollection pGeometryCollection, SvyDrv.IAreaRing pOuterRing)
         {
-            SvyDrv.IAreaRingIterator pInnerRings = ((SvyDrv._IAreaRing)pOuterRing).InternalRings;
+            SvyDrv.IAreaRingIterator pInnerRings = pOuterRing.InternalRings;
 
             // Unlike the point iterator, this iterator gets no Initialize call before the first
             // GetNext.
-            SvyDrv.IAreaRing pInnerRing = ((SvyDrv._IAreaRingIterator)pInnerRings).GetNext();
+            SvyDrv.IAreaRing pInnerRing = pInnerRings.GetNext();
 
             while (pInnerRing != null)
             {
                 AddRing(ref pGeometryCollection, pInnerRing);
                 AddInnerRings(ref pGeometryCollection, pInnerRing);
-                pInnerRing = ((SvyDrv._IAreaRingIterator)pInnerRings).GetNext();
+                pInnerRing = pInnerRings.GetNext();
             }
         }
     }

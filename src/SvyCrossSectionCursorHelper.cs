@@ -36,7 +36,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void InitializeIterator()
         {
-            ((SvyDrv._ICrossSectionIterator)m_pCrossSectionIterator).Initialize();
+            m_pCrossSectionIterator.Initialize();
         }
 
         protected override void GetFirst()
@@ -46,7 +46,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void GetNext()
         {
-            m_pCrossSection = ((SvyDrv._ICrossSectionIterator)m_pCrossSectionIterator).GetNext();
+            m_pCrossSection = m_pCrossSectionIterator.GetNext();
         }
 
         /// <summary>
@@ -54,29 +54,29 @@ namespace SurveyDrivers_ArcGIS
         /// </summary>
         protected override void SetGeometry(IGeometry pGeometry)
         {
-            SvyDrv.ISurveyPointIterator pPoints = ((SvyDrv._ICrossSection)m_pCrossSection).Points;
+            SvyDrv.ISurveyPointIterator pPoints = m_pCrossSection.Points;
             IPointCollection pPointCollection = (IPointCollection)pGeometry;
 
-            ((SvyDrv._ISurveyPointIterator)pPoints).Initialize();
-            SvyDrv.ISurveyPoint pPoint = ((SvyDrv._ISurveyPointIterator)pPoints).GetNext();
+            pPoints.Initialize();
+            SvyDrv.ISurveyPoint pPoint = pPoints.GetNext();
 
             while (pPoint != null)
             {
                 IPoint pNewPoint = new PointClass();
-                pNewPoint.X = ((SvyDrv._ISurveyPoint)pPoint).X;
-                pNewPoint.Y = ((SvyDrv._ISurveyPoint)pPoint).Y;
-                pNewPoint.Z = ((SvyDrv._ISurveyPoint)pPoint).Z;
+                pNewPoint.X = pPoint.X;
+                pNewPoint.Y = pPoint.Y;
+                pNewPoint.Z = pPoint.Z;
 
                 // Station is stored as M, which is why IsMAware returns true. Removing this line
                 // would require turning M off there as well.
-                pNewPoint.M = ((SvyDrv._ISurveyPoint)pPoint).Station;
+                pNewPoint.M = pPoint.Station;
 
                 object Before = System.Reflection.Missing.Value;
                 object After = System.Reflection.Missing.Value;
 
                 pPointCollection.AddPoint(pNewPoint, ref Before, ref After);
 
-                pPoint = ((SvyDrv._ISurveyPointIterator)pPoints).GetNext();
+                pPoint = pPoints.GetNext();
             }
         }
 
@@ -103,71 +103,71 @@ namespace SurveyDrivers_ArcGIS
             switch (pField.Name)
             {
                 case "AltName":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).AltName);
+                    SetNullableValue(ref Row, i, m_pCrossSection.AltName);
                     break;
                 // Unlike the area and shot point helpers, this writes an explicit null when the
                 // benchmark is absent, so no stale value is left behind.
                 case "Benchmark":
-                    if (((SvyDrv._ICrossSection)m_pCrossSection).Benchmark != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IVerticalControl)((SvyDrv._ICrossSection)m_pCrossSection).Benchmark).Name);
+                    if (m_pCrossSection.Benchmark != null)
+                        SetNullableValue(ref Row, i, m_pCrossSection.Benchmark.Name);
                     else
                         SetNullableValue(ref Row, i, null);
                     break;
                 case "FieldBook":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).FieldBook);
+                    SetNullableValue(ref Row, i, m_pCrossSection.FieldBook);
                     break;
                 case "PageNumber":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).PageNumber);
+                    SetNullableValue(ref Row, i, m_pCrossSection.PageNumber);
                     break;
                 case "SurveyDate":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).SurveyDate);
+                    SetNullableValue(ref Row, i, m_pCrossSection.SurveyDate);
                     break;
                 case "Description":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).Description);
+                    SetNullableValue(ref Row, i, m_pCrossSection.Description);
                     break;
                 case "BaselineX":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).BaselineIntersectX);
+                    SetNullableValue(ref Row, i, m_pCrossSection.BaselineIntersectX);
                     break;
                 case "BaselineY":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).BaselineIntersectY);
+                    SetNullableValue(ref Row, i, m_pCrossSection.BaselineIntersectY);
                     break;
                 case "GridAzimuth":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).GridAzimuth);
+                    SetNullableValue(ref Row, i, m_pCrossSection.GridAzimuth);
                     break;
                 case "GeodeticAzimuth":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).GeodeticAzimuth);
+                    SetNullableValue(ref Row, i, m_pCrossSection.GeodeticAzimuth);
                     break;
                 // As with Benchmark, a missing gage writes null instead of leaving the field as it
                 // was.
                 case "Gage":
-                    if (((SvyDrv._ICrossSection)m_pCrossSection).Gage != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IGage)((SvyDrv._ICrossSection)m_pCrossSection).Gage).Name);
+                    if (m_pCrossSection.Gage != null)
+                        SetNullableValue(ref Row, i, m_pCrossSection.Gage.Name);
                     else
                         SetNullableValue(ref Row, i, null);
                     break;
                 case "StartX":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).StartX);
+                    SetNullableValue(ref Row, i, m_pCrossSection.StartX);
                     break;
                 case "StartY":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).StartY);
+                    SetNullableValue(ref Row, i, m_pCrossSection.StartY);
                     break;
                 case "Station":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).Station);
+                    SetNullableValue(ref Row, i, m_pCrossSection.Station);
                     break;
                 case "StopX":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).StopX);
+                    SetNullableValue(ref Row, i, m_pCrossSection.StopX);
                     break;
                 case "StopY":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).StopY);
+                    SetNullableValue(ref Row, i, m_pCrossSection.StopY);
                     break;
                 case "WaterSurfaceElevation":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).WaterSurfaceElevation);
+                    SetNullableValue(ref Row, i, m_pCrossSection.WaterSurfaceElevation);
                     break;
                 case "WaterSurfaceTime":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).WaterSurfaceTime);
+                    SetNullableValue(ref Row, i, m_pCrossSection.WaterSurfaceTime);
                     break;
                 case "RangeName":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ICrossSection)m_pCrossSection).RangeName);
+                    SetNullableValue(ref Row, i, m_pCrossSection.RangeName);
                     break;
             }
         }

@@ -956,58 +956,58 @@ namespace SurveyDrivers_ArcGIS
                         {
                             pCSs = survey.CrossSections;
                             SvyCrossSectionCursorHelper pCSCursor = new SvyCrossSectionCursorHelper(pCSs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pCSCursor;
+                            return pCSCursor;
                         }
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + CSP_DATASET_NAME)
                         {
                             pCSs = survey.CrossSections;
                             SvyCrossSectionPointCursorHelper pCSPCursor = new SvyCrossSectionPointCursorHelper(pCSs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pCSPCursor;
+                            return pCSPCursor;
                         }
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + P_DATASET_NAME)
                         {
                             pPs = survey.ProfileCenterlines;
                             SvyProfileCursorHelper pPCursor = new SvyProfileCursorHelper(pPs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pPCursor;
+                            return pPCursor;
                         }
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + PP_DATASET_NAME)
                         {
                             pPs = survey.ProfileCenterlines;
                             SvyProfilePointCursorHelper pPPCursor = new SvyProfilePointCursorHelper(pPs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pPPCursor;
+                            return pPPCursor;
                         }
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + AREA_DATASET_NAME)
                         {
                             ISurveyAreaIterator pAreas = survey.Areas;
                             SvyAreaCursorHelper pACursor = new SvyAreaCursorHelper(pAreas, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pACursor;
+                            return pACursor;
                         }
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + AREA_POINT_DATASET_NAME)
                         {
                             ISurveyAreaIterator pAreas = survey.Areas;
                             SvyAreaPointCursorHelper pAPCursor = new SvyAreaPointCursorHelper(pAreas, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pAPCursor;                        
+                            return pAPCursor;                        
                         }
 
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + MSP_DATASET_NAME)
                         {
                             IMiscShotPointIterator pMSPs = survey.MiscShotPoints;
                             SvyMiscShotPointCursorHelper pMSPCursor = new SvyMiscShotPointCursorHelper(pMSPs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pMSPCursor;
+                            return pMSPCursor;
                         }
 
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + BENCHMARK_DATASET_NAME)
                         {
                             IVerticalControlIterator pVCs = survey.VerticalControls;
                             SvyBenchmarkCursorHelper pVCCursor = new SvyBenchmarkCursorHelper(pVCs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pVCCursor;
+                            return pVCCursor;
                         }
 
                         if (m_classIndexesToNames[ClassIndex] == m_sDatasetName + " " + GAGE_DATASET_NAME)
                         {
                             IGageIterator pGs = survey.Gages;
                             SvyGageCursorHelper pGCursor = new SvyGageCursorHelper(pGs, (Array)FieldMap, GetCoordSysConst(), survey.HorizontalAccuracy, Id, env);
-                            return (IPlugInCursorHelper)pGCursor;
+                            return pGCursor;
                         }
 
                         return null;
@@ -1021,10 +1021,10 @@ namespace SurveyDrivers_ArcGIS
                         {
                             case TRAVERSE_DATASET_INDEX:
                                 TrvLineCursorHelper pTrvCursor = new TrvLineCursorHelper(pTrvs, (Array)FieldMap, GetCoordSysConst(), pTrvs.HorizontalAccuracy, Id, env);
-                                return (IPlugInCursorHelper)pTrvCursor;
+                                return pTrvCursor;
                             case TRAVERSE_POINT_DATASET_INDEX:
                                 TrvPointCursorHelper pPCursor = new TrvPointCursorHelper(pTrvs, (Array)FieldMap, GetCoordSysConst(), pTrvs.HorizontalAccuracy, Id, env);
-                                return (IPlugInCursorHelper)pPCursor;
+                                return pPCursor;
                             default:
                                 return null;
                         }

@@ -37,7 +37,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void InitializeIterator()
         {
-            ((SvyDrv._IMiscShotPointIterator)m_pMiscShotPointIterator).Initialize();
+            m_pMiscShotPointIterator.Initialize();
         }
 
         protected override void GetFirst()
@@ -47,7 +47,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void GetNext()
         {
-            m_pMiscShotPoint = ((SvyDrv._IMiscShotPointIterator)m_pMiscShotPointIterator).GetNext();
+            m_pMiscShotPoint = m_pMiscShotPointIterator.GetNext();
         }
 
         /// <summary>
@@ -56,11 +56,11 @@ namespace SurveyDrivers_ArcGIS
         /// </summary>
         protected override void SetGeometry(IGeometry pGeometry)
         {
-            SvyDrv.ISurveyPoint pSurveyPoint = ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Point;
+            SvyDrv.ISurveyPoint pSurveyPoint = m_pMiscShotPoint.Point;
             IPoint pPoint = ((IPoint)pGeometry);
-            pPoint.X = ((SvyDrv._ISurveyPoint)pSurveyPoint).X;
-            pPoint.Y = ((SvyDrv._ISurveyPoint)pSurveyPoint).Y;
-            pPoint.Z = ((SvyDrv._ISurveyPoint)pSurveyPoint).Z;
+            pPoint.X = pSurveyPoint.X;
+            pPoint.Y = pSurveyPoint.Y;
+            pPoint.Z = pSurveyPoint.Z;
         }
 
         protected override bool IsZAware()
@@ -84,56 +84,56 @@ namespace SurveyDrivers_ArcGIS
         /// </summary>
         protected override void SetValue(IRowBuffer Row, IField pField, int i)
         {
-            SvyDrv.ISurveyPoint pPoint = ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Point;
+            SvyDrv.ISurveyPoint pPoint = m_pMiscShotPoint.Point;
 
             switch (pField.Name)
             {
                 case "Code":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).Code);
+                    SetNullableValue(ref Row, i, pPoint.Code);
                     break;
                 case "Benchmark":
-                    if (((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Benchmark != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IVerticalControl)((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Benchmark).Name);
+                    if (m_pMiscShotPoint.Benchmark != null)
+                        SetNullableValue(ref Row, i, m_pMiscShotPoint.Benchmark.Name);
                     break;
                 // Elevation writes the same Z value that SetGeometry stores on the geometry.
                 case "Elevation":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).Z);
+                    SetNullableValue(ref Row, i, pPoint.Z);
                     break;
                 case "PointId":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).Id);
+                    SetNullableValue(ref Row, i, pPoint.Id);
                     break;
                 case "PointTag":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).PointTag);
+                    SetNullableValue(ref Row, i, pPoint.PointTag);
                     break;
                 case "VAdjustment":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).VerticalAdjustment);
+                    SetNullableValue(ref Row, i, pPoint.VerticalAdjustment);
                     break;
                 case "Description":
-                    SetNullableValue(ref Row, i, ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Description);
+                    SetNullableValue(ref Row, i, m_pMiscShotPoint.Description);
                     break;
                 case "Gage":
-                    if (((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Gage != null)
-                        SetNullableValue(ref Row, i, ((SvyDrv._IGage)((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).Gage).Name);
+                    if (m_pMiscShotPoint.Gage != null)
+                        SetNullableValue(ref Row, i, m_pMiscShotPoint.Gage.Name);
                     break;
                 case "SurveyDate":
-                    SetNullableValue(ref Row, i, ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).SurveyDate);
+                    SetNullableValue(ref Row, i, m_pMiscShotPoint.SurveyDate);
                     break;
                 case "FieldBook":
-                    SetNullableValue(ref Row, i, ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).FieldBook);
+                    SetNullableValue(ref Row, i, m_pMiscShotPoint.FieldBook);
                     break;
                 case "PageNumber":
-                    SetNullableValue(ref Row, i, ((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).PageNumber);
+                    SetNullableValue(ref Row, i, m_pMiscShotPoint.PageNumber);
                     break;
                 case "CodeDef":
-                    SetNullableValue(ref Row, i, ((SvyDrv._ISurveyPoint)pPoint).CodeDescription);
+                    SetNullableValue(ref Row, i, pPoint.CodeDescription);
                     break;
                 // NVL is applied to these two water surface values only, while the other fields
                 // are passed through as they are.
                 case "WaterSurfaceElevation":
-                    SetNullableValue(ref Row, i, GenUtil.NVL(((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).WaterSurfaceElevation, null));
+                    SetNullableValue(ref Row, i, GenUtil.NVL(m_pMiscShotPoint.WaterSurfaceElevation, null));
                     break;
                 case "WaterSurfaceTime":
-                    SetNullableValue(ref Row, i, GenUtil.NVL(((SvyDrv._IMiscShotPoint)m_pMiscShotPoint).WaterSurfaceTime, null));
+                    SetNullableValue(ref Row, i, GenUtil.NVL(m_pMiscShotPoint.WaterSurfaceTime, null));
                     break;
             }
         }

@@ -41,9 +41,7 @@ namespace SurveyDrivers_ArcGIS
 
         protected override void GetNext()
         {
-            // The "as" cast turns any item that is not an IProfileCenterline into null, which ends
-            // the iteration at that item.
-            m_pProfileCenterline = m_pProfileCenterlineIterator.GetNext() as IProfileCenterline;
+            m_pProfileCenterline = m_pProfileCenterlineIterator.GetNext();
         }
 
         protected override void SetGeometry(IGeometry pGeometry)
@@ -54,7 +52,7 @@ namespace SurveyDrivers_ArcGIS
             // The point iterator is reset, so repeated QueryShape calls rebuild the vertices from
             // the first point.
             pSurveyPoints.Initialize();
-            ISurveyPoint pSurveyPoint = (SvyDrv.ISurveyPoint)pSurveyPoints.GetNext();
+            ISurveyPoint pSurveyPoint = pSurveyPoints.GetNext();
             while (pSurveyPoint != null)
             {
                 IPoint pPoint = new PointClass();
@@ -69,7 +67,7 @@ namespace SurveyDrivers_ArcGIS
                 object missing = Type.Missing;
                 pPointCollection.AddPoint(pPoint, ref missing, ref missing);
 
-                pSurveyPoint = (SvyDrv.ISurveyPoint)pSurveyPoints.GetNext();
+                pSurveyPoint = pSurveyPoints.GetNext();
             }
         }
 
