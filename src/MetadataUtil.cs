@@ -73,18 +73,18 @@ namespace SurveyDrivers_ArcGIS
     }
 
     //Set values from a traverse.	
-    static public void SetMetadataValuesFromTraverse(IXmlPropertySet pps, ITraverse survey)
+    static public void SetMetadataValuesFromTraverse(IXmlPropertySet pps, ITraverse traverse)
     {
       try
       {
-        string comments = GetSuppInfoTextFromTraverse(survey);
+        string comments = GetSuppInfoTextFromTraverse(traverse);
 
         // Traverses have no contractor or location, so empty strings are written to those elements
         // to replace any earlier values.
-        SetCommonMetadata(ref pps, survey.OriginalFileName, survey.Title, survey.TraverseDate, survey.JobNumber, comments, "", "");
+        SetCommonMetadata(ref pps, traverse.OriginalFileName, traverse.Title, traverse.TraverseDate, traverse.JobNumber, comments, "", "");
 
-        string epoch = (string)GenUtil.NVL(survey.HorizontalEpoch, "");
-        SetHorizontalCoordSysMetadata(ref pps, survey.Projection, survey.HorizontalDatum, epoch, survey.Units);
+        string epoch = (string)GenUtil.NVL(traverse.HorizontalEpoch, "");
+        SetHorizontalCoordSysMetadata(ref pps, traverse.Projection, traverse.HorizontalDatum, epoch, traverse.Units);
       }
       catch (Exception ex)
       {
@@ -286,12 +286,12 @@ namespace SurveyDrivers_ArcGIS
     }
 
     //Get supplemental information from a traverse
-    private static string GetSuppInfoTextFromTraverse(ITraverse survey)
+    private static string GetSuppInfoTextFromTraverse(ITraverse traverse)
     {
-      string ret = survey.Comments;
+      string ret = traverse.Comments;
 
-      ret = ret + Environment.NewLine + Environment.NewLine + "Horizontal Datum: " + survey.HorizontalDatum;
-      ret = ret + Environment.NewLine + "Horizontal Epoch: " + survey.HorizontalEpoch;
+      ret = ret + Environment.NewLine + Environment.NewLine + "Horizontal Datum: " + traverse.HorizontalDatum;
+      ret = ret + Environment.NewLine + "Horizontal Epoch: " + traverse.HorizontalEpoch;
 
       return ret;
     }
@@ -359,13 +359,11 @@ namespace SurveyDrivers_ArcGIS
 
     protected override void SetGeometry(ESRI.ArcGIS.Geometry.IGeometry pGeometry)
     {
-      ITraversePoint o = m_pTraversePoint;
-
       // Easting and northing become X and Y directly; the geometry is always a point, with no Z or
       // M.
-      IPoint i = (IPoint)pGeometry;
-      i.X = o.Easting;
-      i.Y = o.Northing;
+      IPoint pPoint = (IPoint)pGeometry;
+      pPoint.X = m_pTraversePoint.Easting;
+      pPoint.Y = m_pTraversePoint.Northing;
     }
 
     protected override bool IsZAware()
@@ -436,7 +434,7 @@ namespace SurveyDrivers_ArcGIS
           break;
         case "TraverseOID":
           // The traverse id field always gets 0 here instead of an id taken from the traverse.
-          SetNullableValue(ref Row, i, (object)0);
+          SetNullableValue(ref Row, i, 0);
           break;
         default:
           break;

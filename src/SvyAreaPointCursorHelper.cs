@@ -149,12 +149,11 @@ namespace SurveyDrivers_ArcGIS
         {
             // m_pSurveyPoint is non-null here; SetGeometry is called only while IsFinished is false,
             // and GetFirst and GetNext pass over rings without points.
-            ISurveyPoint pPoint  = m_pSurveyPoint;
-            IPoint pipoint = (IPoint)pGeometry;
+            IPoint pPoint = (IPoint)pGeometry;
 
-            pipoint.X = pPoint.X;
-            pipoint.Y = pPoint.Y;
-            pipoint.Z = pPoint.Z;
+            pPoint.X = m_pSurveyPoint.X;
+            pPoint.Y = m_pSurveyPoint.Y;
+            pPoint.Z = m_pSurveyPoint.Z;
         }
         /// <summary>
         /// Indicates whether geometries from this survey must be z-aware.

@@ -126,11 +126,10 @@ namespace SurveyDrivers_ArcGIS
         /// </param>
         protected override void SetGeometry(IGeometry pGeometry)
         {
-            ISurveyPoint pPoint = m_pSurveyPoint;
-            IPoint pipoint = (IPoint)pGeometry;
-            pipoint.X = pPoint.X;
-            pipoint.Y = pPoint.Y;
-            pipoint.Z = pPoint.Z;
+            IPoint pPoint = (IPoint)pGeometry;
+            pPoint.X = m_pSurveyPoint.X;
+            pPoint.Y = m_pSurveyPoint.Y;
+            pPoint.Z = m_pSurveyPoint.Z;
         }
         /// <summary>
         /// Indicates whether geometries from this survey must be z-aware.

@@ -142,9 +142,9 @@ namespace SurveyDrivers_ArcGIS
                 for (int classIndex = 0; classIndex < ClassCount; classIndex++)
                 {
                     //get all fields
-                    object fieldMap = new int[get_Fields(classIndex).FieldCount];
+                    int[] fieldMap = new int[get_Fields(classIndex).FieldCount];
                     for (int i = 0; i < get_Fields(classIndex).FieldCount; i++)
-                        ((int[])fieldMap)[i] = -1;
+                        fieldMap[i] = -1;
 
                     IPlugInCursorHelper cursor = FetchAll(classIndex, "", fieldMap);
                     // A file that failed to load gives no cursor, and its class adds nothing.
@@ -757,7 +757,6 @@ namespace SurveyDrivers_ArcGIS
 
                 if (app.Name != "ArcCatalog")
                 {
-                    Exception ex = new Exception("Current Application is not ArcCatalog");
                     return Name;
                 }
 

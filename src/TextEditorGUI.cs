@@ -41,7 +41,7 @@ namespace SurveyDrivers_ArcGIS
 
         private void cmdSaveEdits_Click(object sender, EventArgs e)
         {
-            bool fSaved = TextEditorUtil.SaveEdits();
+            TextEditorUtil.SaveEdits();
         }
 
         private void cmdSearchReplace_Click(object sender, EventArgs e)
@@ -62,9 +62,8 @@ namespace SurveyDrivers_ArcGIS
             int selectionStart = rtbContents.SelectionStart;
             // GetLineFromCharIndex is zero-based and the status bar shows one-based lines. A caret
             // on the first line shows "Line number: 1".
-            int charIndex = rtbContents.GetLineFromCharIndex(selectionStart)+1;   
-            string tempStr = "Line number: " + charIndex;
-            tsslLineNumber.Text = tempStr;
+            int lineNumber = rtbContents.GetLineFromCharIndex(selectionStart)+1;   
+            tsslLineNumber.Text = "Line number: " + lineNumber;
         }
 
         private void TextEditorGUI_MouseEnter(object sender, EventArgs e)
