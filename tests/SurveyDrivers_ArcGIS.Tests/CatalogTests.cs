@@ -10,7 +10,7 @@ using Xunit;
 namespace SurveyDrivers_ArcGIS.Tests
 {
     /// <summary>
-    /// Jobs 1 to 7: folders as workspaces, their datasets, classes, features, extents and queries,
+    /// Folders as workspaces, their datasets, classes, features, extents and queries,
     /// read through the plug-in's helpers as ArcCatalog joins them.
     /// </summary>
     public class CatalogTests
@@ -18,7 +18,7 @@ namespace SurveyDrivers_ArcGIS.Tests
         // A known coordinate system and a horizontal accuracy of 0.1.
         private const string HEADER = "SURVEY projection=1702 hdatum=NAD83 units=USFT haccuracy=0.1\n";
 
-        #region Job 1: workspaces
+        #region Workspaces
 
         [Fact]
         public void FolderOfSurveyFilesIsWorkspaceAndItsFilesLeaveTheList()
@@ -47,7 +47,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 2: datasets
+        #region Datasets
 
         /// <summary>
         /// Survey and traverse files are listed (not metadata or other files) and open; a missing
@@ -79,7 +79,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 3: classes
+        #region Classes
 
         /// <summary>
         /// Names in order, class index, fields, OID and shape index, Z/M and spatial reference.
@@ -109,7 +109,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 4: features
+        #region Features
 
         /// <summary>
         /// Every class of FULL_SURVEY read through FetchAll, a few key values each.
@@ -162,7 +162,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 5: traverse files
+        #region Traverse files
 
         /// <summary>
         /// The traverse line runs through the stations (station as M); its points carry their names;
@@ -187,7 +187,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 6: extent
+        #region Extent
 
         /// <summary>
         /// Bounds cover every class: a second gage (the last class) gives the bottom left, the shot
@@ -205,7 +205,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 7: queries
+        #region Queries
 
         /// <summary>
         /// By envelope: cross section points 1, 2 and 4 lie in it, 3 and 5 not; the area is found by

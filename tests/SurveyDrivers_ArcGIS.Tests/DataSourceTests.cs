@@ -12,7 +12,7 @@ using Xunit;
 namespace SurveyDrivers_ArcGIS.Tests
 {
     /// <summary>
-    /// Jobs 8 to 11: coordinate systems, metadata, file operations and the error log.
+    /// Coordinate systems, metadata, file operations and the error log.
     /// </summary>
     public class DataSourceTests
     {
@@ -40,7 +40,7 @@ namespace SurveyDrivers_ArcGIS.Tests
             return ((IXmlPropertySet2)((IPlugInMetadata)Plugin.OpenWorkspace(sFolder)).get_Metadata(sDataset)).GetXml("");
         }
 
-        #region Job 8: coordinate systems
+        #region Coordinate systems
 
         [Fact]
         public void CoordinateSystemComesFromHeaderCodesAndPrjFiles()
@@ -64,7 +64,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 9: metadata
+        #region Metadata
 
         [Fact]
         public void MetadataOfSurveyAndTraverseIsGivenAndSavedBesideTheFile()
@@ -125,7 +125,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 10: copy, rename and delete
+        #region Copy, rename and delete
 
         [Fact]
         public void CopyRenameAndDeleteTakeTheXmlAlongAndRefreshArcCatalog()
@@ -173,7 +173,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 11: the error log
+        #region The error log
 
         [Fact]
         public void ErrorLogListsReadingErrorsAndInvalidValuesPerFile()

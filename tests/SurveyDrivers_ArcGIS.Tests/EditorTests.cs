@@ -14,7 +14,7 @@ using Xunit;
 namespace SurveyDrivers_ArcGIS.Tests
 {
     /// <summary>
-    /// Jobs 12 to 15: the ArcCatalog "Text" tab, the shared text editor with its search and replace
+    /// The ArcCatalog "Text" tab, the shared text editor with its search and replace
     /// window, the ArcMap extension and the ArcMap command; then the editor's rules. Every test leaves
     /// editing stopped and the editor out of any host window.
     /// </summary>
@@ -25,7 +25,7 @@ namespace SurveyDrivers_ArcGIS.Tests
             "POINT id=1 x=3300000 y=500100 z=8.1 station=0\n" +
             "POINT id=2 x=3300100 y=500100 z=-4.2 station=100\n";
 
-        #region Job 12: ArcCatalog's "Text" tab
+        #region ArcCatalog's "Text" tab
 
         [Fact]
         public void TextTabFollowsTheSelectionWhileActive()
@@ -67,7 +67,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 13: the text editor
+        #region The text editor
 
         [Fact]
         public void EditorEditsSavesShowsLineAndSearchesAndReplaces()
@@ -120,7 +120,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 14: the ArcMap extension
+        #region The ArcMap extension
 
         [Fact]
         public void ExtensionAddsCommandOnceAndClosingEndsEditing()
@@ -151,7 +151,7 @@ namespace SurveyDrivers_ArcGIS.Tests
 
         #endregion
 
-        #region Job 15: the ArcMap command
+        #region The ArcMap command
 
         [Fact]
         public void CommandIsForSurveyLayersAndOpensTheEditorOnTheFile()

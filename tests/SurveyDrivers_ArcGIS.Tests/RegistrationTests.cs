@@ -8,7 +8,7 @@ using Xunit;
 namespace SurveyDrivers_ArcGIS.Tests
 {
     /// <summary>
-    /// Job 16: the installer runs the registration tool, which writes and removes each class's category.
+    /// The installer runs the registration tool, which writes and removes each class's category.
     /// </summary>
     public class RegistrationTests
     {
