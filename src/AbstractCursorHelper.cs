@@ -103,12 +103,6 @@ namespace SurveyDrivers_ArcGIS
             GetFirst();
             // Example: with OID 3, GetFirst and then three GetNext calls leave the cursor on the
             // fourth record. There is an exception if there are fewer records.
-            if (m_lOID == 0)
-            {
-                SkipRecordsAwayFromEnvelope();
-                return;
-            }
-
             int lCount = 0;
             while (lCount != m_lOID)
             {
