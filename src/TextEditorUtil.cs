@@ -66,7 +66,7 @@ namespace SurveyDrivers_ArcGIS
             string sFileContents = TextEditorGUI.GetTextEditorGUI().rtbContents.Text;
             try
             {
-                TextEditorGUI.GetTextEditorGUI().rtbContents.SaveFile(m_sFileName, RichTextBoxStreamType.PlainText);
+                System.IO.File.WriteAllText(m_sFileName, sFileContents);
             }
             catch (System.Exception e)
             {

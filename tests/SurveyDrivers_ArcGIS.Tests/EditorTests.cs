@@ -84,6 +84,12 @@ namespace SurveyDrivers_ArcGIS.Tests
                     TextEditorUtil.StartEditing();
                     Assert.True(TextEditorUtil.InEditMode);
                     Assert.False(pEditor.rtbContents.ReadOnly);
+                    // A line wider than the editor is saved whole, not cut where the editor wraps it.
+                    string sWide = SURVEY.Replace("Editor", "Editor " + new string('W', 300));
+                    pEditor.rtbContents.Text = sWide;
+                    Assert.True(TextEditorUtil.SaveEdits());
+                    Assert.Equal(sWide, File.ReadAllText(sSurvey));
+
                     pEditor.rtbContents.Text = SURVEY.Replace("XS-1", "XS-9");
                     Assert.True(TextEditorUtil.SaveEdits());
                     Assert.Equal(SURVEY.Replace("XS-1", "XS-9"), File.ReadAllText(sSurvey));
